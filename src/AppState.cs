@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using Android.App;
 using Android.Content;
-using Android.Graphics;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.App;
 using AndroidX.Core.App;
-using Java.Util;
 using System.Net;
 using System.Web;
 using System.Text;
@@ -52,7 +50,7 @@ namespace MitaVio
         /// </summary>
         public static CnpjLookupResult PesquisarOnline(String cnpj, Context contexto)
         {
-            string link = "https://www.receitaws.com.br/v1/cnpj/";
+            string link = Environment.GetEnvironmentVariable("RECEITAWS_URL") ?? "https://www.receitaws.com.br/v1/cnpj/";
             CnpjLookupResult retorno=null;
             WebClient clien = new WebClient();
             String dir = "";

@@ -5,7 +5,6 @@ using Android.Content.PM;
 using Android.Runtime;
 using Android.Widget;
 using Android.Content;
-using Android.Locations;
 using System.Xml;
 using System.Collections.Generic;
 using MitaVio.LerCEP;

@@ -1,0 +1,9 @@
+namespace MitaVio
+{
+    /// <summary>
+    /// The invoice's totals.
+    /// </summary>
+    public class totaisnota
+    {
+    }
+}
