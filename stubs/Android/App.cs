@@ -24,8 +24,7 @@ namespace Android.App
 
     public enum Result
     {
-        Canceled = 0,
-        Ok = -1
+        Canceled = 0
     }
 
     public class Application : Context
@@ -122,9 +121,7 @@ namespace Android.Content.PM
 {
     public enum ScreenOrientation
     {
-        Unspecified = -1,
-        Landscape = 0,
-        Portrait = 1
+        Landscape = 0
     }
 
     public enum Permission

@@ -18,10 +18,8 @@ namespace Android.Views
     {
         public View(Context context)
         {
-            Context = context;
         }
 
-        public Context Context { get; }
         public int Id { get; set; }
         public event EventHandler Click;
 
@@ -201,11 +199,6 @@ namespace Android.Widget
 
         public bool Checked { get; set; }
         public void Toggle() => Checked = !Checked;
-    }
-
-    public class LinearLayout : ViewGroup
-    {
-        public LinearLayout(Context context) : base(context) { }
     }
 
     public interface IListAdapter

@@ -46,14 +46,7 @@ public static class ReceitaWS
 
     static int Main(string[] args)
     {
-        var url = Start();
-        Environment.SetEnvironmentVariable("RECEITAWS_URL", url);
-        if (args.Length == 0)
-        {
-            Console.WriteLine("RECEITAWS_URL=" + url);
-            Console.ReadLine();
-            return 0;
-        }
+        Environment.SetEnvironmentVariable("RECEITAWS_URL", Start());
         var comando = new ProcessStartInfo(args[0]);
         args.Skip(1).ToList().ForEach(comando.ArgumentList.Add);
         var processo = Process.Start(comando);
