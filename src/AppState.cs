@@ -52,13 +52,13 @@ namespace MitaVio
         {
             string link = Environment.GetEnvironmentVariable("RECEITAWS_URL") ?? "https://www.receitaws.com.br/v1/cnpj/";
             CnpjLookupResult retorno=null;
-            WebClient clien = new WebClient();
+            using WebClient clien = new WebClient();
             String dir = "";
             try
             {
                 link = link + cnpj.Trim();
-                byte[] bytes = System.Text.Encoding.ASCII.GetBytes(clien.DownloadString(new System.Uri(link)));   // ler o conteudo do link
-                dir = System.Text.Encoding.ASCII.GetString(bytes);
+                byte[] bytes = System.Text.Encoding.UTF8.GetBytes(clien.DownloadString(new System.Uri(link)));   // ler o conteudo do link
+                dir = System.Text.Encoding.UTF8.GetString(bytes);
                 retorno = Newtonsoft.Json.JsonConvert.DeserializeObject<CnpjLookupResult>(dir);   // passa o conteudo do link para o retorno
                 return retorno;
             }

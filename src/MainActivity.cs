@@ -30,24 +30,25 @@ namespace MitaVio
             // The local database is created before any permission is asked or any table is read.
             DatabaseHelper.CriarDB();
             // Each permission is checked and requested on its own, in this order, with request
-            // codes 1 to 5.
+            // codes 1 to 5. Android handles one request at a time, so only the first missing one
+            // is requested here; OnRequestPermissionsResult asks for the next once it is answered.
             if (!ChecarPermissoes(Android.Manifest.Permission.Bluetooth))
             {
                 RequisitarBlueTooth();
             }
-            if (!ChecarPermissoes(Android.Manifest.Permission.BluetoothAdmin))
+            else if (!ChecarPermissoes(Android.Manifest.Permission.BluetoothAdmin))
             {
                 RequisitarBlueToothAdmin();
             }
-            if (!ChecarPermissoes(Android.Manifest.Permission.BluetoothPrivileged))
+            else if (!ChecarPermissoes(Android.Manifest.Permission.BluetoothPrivileged))
             {
                 RequisitarBlueToothPrivileged();
             }
-            if (!ChecarPermissoes(Android.Manifest.Permission.ReadExternalStorage))
+            else if (!ChecarPermissoes(Android.Manifest.Permission.ReadExternalStorage))
             {
                 RequisitarReadExternal();
             }
-            if (!ChecarPermissoes(Android.Manifest.Permission.WriteExternalStorage))
+            else if (!ChecarPermissoes(Android.Manifest.Permission.WriteExternalStorage))
             {
                 RequisitarWriteExternal();
             }
@@ -61,6 +62,24 @@ namespace MitaVio
             // Forwarding the results lets Xamarin.Essentials complete its own permission requests;
             // this pairs with Platform.Init in OnCreate.
             Xamarin.Essentials.Platform.OnRequestPermissionsResult(requestCode, permissions, grantResults);
+
+            // Whatever the answer, the next missing permission after this request's is asked now.
+            if (requestCode < 2 && !ChecarPermissoes(Android.Manifest.Permission.BluetoothAdmin))
+            {
+                RequisitarBlueToothAdmin();
+            }
+            else if (requestCode < 3 && !ChecarPermissoes(Android.Manifest.Permission.BluetoothPrivileged))
+            {
+                RequisitarBlueToothPrivileged();
+            }
+            else if (requestCode < 4 && !ChecarPermissoes(Android.Manifest.Permission.ReadExternalStorage))
+            {
+                RequisitarReadExternal();
+            }
+            else if (requestCode < 5 && !ChecarPermissoes(Android.Manifest.Permission.WriteExternalStorage))
+            {
+                RequisitarWriteExternal();
+            }
 
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
         }

@@ -109,11 +109,15 @@ namespace MitaVio
                                 CEP_Service webservice = new CEP_Service();
                                 sxmlc = webservice.GetCEP(ecep.Text);
                                 xmlc.LoadXml(sxmlc);
-                                // City code lookup failing is silently ignored here, unlike the
-                                // postal-code button, which reports errors.
                                 eibge.Text = xmlc.GetElementsByTagName("CodMun").Item(0).InnerText.ToString().Trim();
                             }
-                            catch (Exception ex1) { };
+                            catch (Exception ex1)
+                            {
+                                // A failed city-code lookup clears the field, so no earlier company's
+                                // code stays beside the new city and state, and says why.
+                                eibge.Text = "";
+                                AppState.MShow(this, ex1.Message);
+                            };
 
 
                         }

@@ -1,7 +1,8 @@
 // Stand-in for Android's application framework (Mono.Android: Android.App, Android.Content,
 // Android.Content.PM, Android.OS, Android.Runtime, Android.Manifest), headless. It keeps a stack of
 // running activities, creates the one an Intent names and calls its OnCreate, answers permission
-// requests as a user tapping Allow, and hands a finished activity's result back to its caller.
+// requests one at a time as a user tapping Allow (as on Android, a request made while another waits
+// for its answer is dropped), and hands a finished activity's result back to its caller.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,7 +36,7 @@ namespace Android.App
     public class Activity : Context
     {
         static readonly List<Activity> pilha = new List<Activity>();
-        readonly List<(int codigo, string[] permissoes)> pedidos = new List<(int, string[])>();
+        (int codigo, string[] permissoes)? pedido;
         Activity chamador;
         int codigoPedido = -1;
 
@@ -76,7 +77,15 @@ namespace Android.App
             }
         }
 
-        internal void PedirPermissoes(string[] permissoes, int codigo) => pedidos.Add((codigo, permissoes));
+        internal void PedirPermissoes(string[] permissoes, int codigo)
+        {
+            if (pedido != null)
+            {
+                Console.WriteLine("permission " + string.Join(", ", permissoes) + " dropped (request " + codigo + "): only one request at a time");
+                return;
+            }
+            pedido = (codigo, permissoes);
+        }
 
         internal static void Iniciar(Intent intent, Activity chamador, int codigo)
         {
@@ -85,14 +94,15 @@ namespace Android.App
             nova.codigoPedido = codigo;
             pilha.Add(nova);
             nova.OnCreate(null);
-            // Android asks the user once OnCreate has returned; the stand-in's user taps Allow.
-            foreach (var (codigoPermissao, permissoes) in nova.pedidos)
+            // Android asks the user once OnCreate has returned; the stand-in's user taps Allow, and
+            // the answer may lead the activity to its next request.
+            while (nova.pedido is var (codigoPermissao, permissoes))
             {
+                nova.pedido = null;
                 GrantedPermissions.UnionWith(permissoes);
                 Console.WriteLine("permission " + string.Join(", ", permissoes) + " granted (request " + codigoPermissao + ")");
                 nova.OnRequestPermissionsResult(codigoPermissao, permissoes, permissoes.Select(p => Permission.Granted).ToArray());
             }
-            nova.pedidos.Clear();
             nova.OptionsMenu = new Menu();
             nova.OnCreateOptionsMenu(nova.OptionsMenu);
         }

@@ -1,7 +1,8 @@
 // Stand-in for the CNPJ lookup web service that AppState.PesquisarOnline calls, which these
 // machines cannot reach: a small HTTP server on 127.0.0.1 that answers GET <base><number> with the
-// company of empresas.json whose CNPJ has the number's digits, as JSON, and an unknown number with
-// 404. Run with a command, it serves while that command runs, with RECEITAWS_URL set to its base.
+// company of empresas.json whose CNPJ has the number's digits, as JSON in plain UTF-8, and an
+// unknown number with 404. Run with a command, it serves while that command runs, with
+// RECEITAWS_URL set to its base.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -33,7 +34,7 @@ public static class ReceitaWS
                 var numero = Digitos(contexto.Request.Url.AbsolutePath.Substring("/v1/cnpj/".Length));
                 var empresa = empresas.EnumerateArray().FirstOrDefault(e => Digitos(e.GetProperty("cnpj").GetString()) == numero);
                 contexto.Response.StatusCode = empresa.ValueKind == JsonValueKind.Undefined ? 404 : 200;
-                var corpo = Encoding.UTF8.GetBytes(contexto.Response.StatusCode == 200 ? JsonSerializer.Serialize(empresa) : "{\"status\":\"ERROR\"}");
+                var corpo = Encoding.UTF8.GetBytes(contexto.Response.StatusCode == 200 ? empresa.GetRawText() : "{\"status\":\"ERROR\"}");
                 contexto.Response.ContentType = "application/json; charset=utf-8";
                 contexto.Response.OutputStream.Write(corpo);
                 contexto.Response.Close();
