@@ -135,38 +135,37 @@ namespace MitaVio
             string p;
             double icmsaliq;
             double vc;
-            double p9;
             double vicms;
-            double n1;
-            double n2;
+            double icmsred;
+            double vicmsred;
             try
               {
                 //--- Calcula o valor do icms do item
                 icmsaliq = AppState.TaxSettings.icmsaliq;
-                n1 = AppState.TaxSettings.icmsred;
-                p9 = AppState.items[item].vprod + AppState.items[item].vfrete + AppState.items[item].vseg + AppState.items[item].voutro - AppState.items[item].vdesc;
-                p9 = double.Parse(p9.ToString("0.00"));
+                icmsred = AppState.TaxSettings.icmsred;
+                vc = AppState.items[item].vprod + AppState.items[item].vfrete + AppState.items[item].vseg + AppState.items[item].voutro - AppState.items[item].vdesc;
+                vc = double.Parse(vc.ToString("0.00"));
                 // This first vicms is on the unreduced base; it feeds only the difference computed
                 // below, which is not stored or emitted.
-                vicms = p9 * (icmsaliq / 100);
+                vicms = vc * (icmsaliq / 100);
                 vicms = double.Parse(vicms.ToString("0.00"));
-                if (n1 > 0)
+                if (icmsred > 0)
                   {
                     //Reduz o valor b.c
-                    p9 = p9 * (1 - (n1 / 100));
-                    p9 = double.Parse(p9.ToString("0.00"));
+                    vc = vc * (1 - (icmsred / 100));
+                    vc = double.Parse(vc.ToString("0.00"));
                   }
-                // n2 is the ICMS on the reduced base and is the value stored and emitted. Example:
-                // 100.00 at 18% with icmsred 20 gives base 80.00 and ICMS 14.40.
-                n2 = p9 * (icmsaliq / 100);
-                n2 = double.Parse(n2.ToString("0.00"));
-                vicms = vicms - n2;
+                // vicmsred is the ICMS on the reduced base and is the value stored and emitted.
+                // Example: 100.00 at 18% with icmsred 20 gives base 80.00 and ICMS 14.40.
+                vicmsred = vc * (icmsaliq / 100);
+                vicmsred = double.Parse(vicmsred.ToString("0.00"));
+                vicms = vicms - vicmsred;
                 vicms = double.Parse(vicms.ToString("0.00"));
-                AppState.items[item].bicms = p9;
+                AppState.items[item].bicms = vc;
 
-                AppState.items[item].vicms = n2;
+                AppState.items[item].vicms = vicmsred;
                 // pRedBC is always written here, even when icmsred is zero.
-                p = "<ICMS20><orig>0</orig><CST>20</CST><modBC>3</modBC><pRedBC>" + AppState.FormatDouble(n1, "0.00") + "</pRedBC><vBC>" + AppState.FormatDouble(p9, "0.00") + "</vBC><pICMS>" + AppState.FormatDouble(icmsaliq, "0.00") + "</pICMS><vICMS>" + AppState.FormatDouble(n2, "0.00") + "</vICMS></ICMS20>";
+                p = "<ICMS20><orig>0</orig><CST>20</CST><modBC>3</modBC><pRedBC>" + AppState.FormatDouble(icmsred, "0.00") + "</pRedBC><vBC>" + AppState.FormatDouble(vc, "0.00") + "</vBC><pICMS>" + AppState.FormatDouble(icmsaliq, "0.00") + "</pICMS><vICMS>" + AppState.FormatDouble(vicmsred, "0.00") + "</vICMS></ICMS20>";
 
                 AppState.items[item].cicms = p;
 
@@ -187,27 +186,27 @@ namespace MitaVio
             double staliq;
             double vc;
             double vst;
-            double n1;
-            double n2;
+            double stred;
+            double stmva;
             try
               {
                 //Verifica como tributa o ICMSST
                 staliq = AppState.TaxSettings.staliq;
-                n1 = AppState.TaxSettings.stred;
-                n2 = AppState.TaxSettings.stmva;
+                stred = AppState.TaxSettings.stred;
+                stmva = AppState.TaxSettings.stmva;
                 // Only the ST part is computed; bicms and vicms on the item are left as they were.
                 vc = AppState.items[item].vprod + AppState.items[item].vfrete + AppState.items[item].vseg + AppState.items[item].voutro - AppState.items[item].vdesc;
                 vc = double.Parse(vc.ToString("0.00"));
-                if (n1 > 0)
+                if (stred > 0)
                   {
                     //Reduz o valor b.c
-                    vc = vc * (1 - (n1 / 100));
+                    vc = vc * (1 - (stred / 100));
                     vc = double.Parse(vc.ToString("0.00"));
                   }
-                if (n2 > 0)
+                if (stmva > 0)
                   {
                     //Aplica o mva
-                    vc = vc + (vc * (n2 / 100));
+                    vc = vc + (vc * (stmva / 100));
                     vc = double.Parse(vc.ToString("0.00"));
                   }
                 //Calcula a st
@@ -217,13 +216,13 @@ namespace MitaVio
                 AppState.items[item].StValue = vst;
                 //Monta o xml
                 z = "<ICMS30><orig>0</orig><CST>30</CST><modBCST>4</modBCST>";
-                if (n2 > 0)
+                if (stmva > 0)
                   {
-                    z = z + "<pMVAST>" + AppState.FormatDouble(n2, "0.00") + "</pMVAST>";
+                    z = z + "<pMVAST>" + AppState.FormatDouble(stmva, "0.00") + "</pMVAST>";
                   }
-                if (n1 > 0)
+                if (stred > 0)
                   {
-                    z = z + "<pRedBCST>" + AppState.FormatDouble(n1, "0.00") + "</pRedBCST>";
+                    z = z + "<pRedBCST>" + AppState.FormatDouble(stred, "0.00") + "</pRedBCST>";
                   }
                 z = z + "<vBCST>" + AppState.FormatDouble(vc, "0.00") + "</vBCST><pICMSST>" + AppState.FormatDouble(staliq, "0.00") + "</pICMSST><vICMSST>" + AppState.FormatDouble(vst, "0.00") + "</vICMSST></ICMS30>";
                 AppState.items[item].cicms = z;
@@ -302,34 +301,34 @@ namespace MitaVio
             double icmsaliq;
             double vc;
             double vicms;
-            double n1;
-            double n2;
+            double icmsred;
+            double pdif;
             double vicmsdif;
             try
               {
                 //Calcula o valor do icms 
                 icmsaliq = AppState.TaxSettings.icmsaliq;
-                n1 = AppState.TaxSettings.icmsred;
+                icmsred = AppState.TaxSettings.icmsred;
                 // The staliq setting is used here as the deferral percentage.
-                n2 = AppState.TaxSettings.staliq;
+                pdif = AppState.TaxSettings.staliq;
                 vc = AppState.items[item].vprod + AppState.items[item].vfrete + AppState.items[item].vseg + AppState.items[item].voutro - AppState.items[item].vdesc;
                 vc = double.Parse(vc.ToString("0.00"));
-                if (n1 > 0)
+                if (icmsred > 0)
                   {
                     //Reduz o valor b.c
-                    vc = vc * (1 - (n1 / 100));
+                    vc = vc * (1 - (icmsred / 100));
                     vc = double.Parse(vc.ToString("0.00"));
                   }
                 vicms = vc * (icmsaliq / 100);
                 vicms = double.Parse(vicms.ToString("0.00"));
                 // A zero percentage is treated as full deferral. Example: ICMS 18.00 with 100%
                 // gives a deferred 18.00 and an ICMS due of 0.00.
-                if (n2 == 0)
+                if (pdif == 0)
                   {
                     //Aliquota de diferimento, quando existir informar, quando nao hipoteticamente 100%
-                    n2 = 100;
+                    pdif = 100;
                   }
-                vicmsdif = vicms * (n2 / 100);
+                vicmsdif = vicms * (pdif / 100);
                 vicmsdif = double.Parse(vicmsdif.ToString("0.00"));
                 //Informa os resultados para o item
                 AppState.items[item].bicms = vc;
@@ -339,11 +338,11 @@ namespace MitaVio
                 AppState.items[item].vicmsdeson = vicmsdif;
                 //Monta o xml
                 xped = "<ICMS51><orig>0</orig><CST>51</CST><modBC>3</modBC>";
-                if (n1 > 0)
+                if (icmsred > 0)
                   {
-                    xped = xped + "<pRedBC>" + AppState.FormatDouble(n1, "0.00") + "</pRedBC>";
+                    xped = xped + "<pRedBC>" + AppState.FormatDouble(icmsred, "0.00") + "</pRedBC>";
                   }
-                xped = xped + "<vBC>" + AppState.FormatDouble(vc, "0.00") + "</vBC><pICMS>" + AppState.FormatDouble(icmsaliq, "0.00") + "</pICMS><vICMSOp>" + AppState.FormatDouble(vicms, "0.00") + "</vICMSOp><pDif>" + AppState.FormatDouble(n2, "0.00") + "</pDif><vICMSDif>" + AppState.FormatDouble(vicmsdif, "0.00") + "</vICMSDif><vICMS>" + AppState.FormatDouble(vicms - vicmsdif, "0.00") + "</vICMS></ICMS51>";
+                xped = xped + "<vBC>" + AppState.FormatDouble(vc, "0.00") + "</vBC><pICMS>" + AppState.FormatDouble(icmsaliq, "0.00") + "</pICMS><vICMSOp>" + AppState.FormatDouble(vicms, "0.00") + "</vICMSOp><pDif>" + AppState.FormatDouble(pdif, "0.00") + "</pDif><vICMSDif>" + AppState.FormatDouble(vicmsdif, "0.00") + "</vICMSDif><vICMS>" + AppState.FormatDouble(vicms - vicmsdif, "0.00") + "</vICMS></ICMS51>";
                 AppState.items[item].cicms = xped;
                 return true;
               }
@@ -577,49 +576,49 @@ namespace MitaVio
           {
             string xped;
             double staliq;
-            double n1;
-            double n2;
+            double stred;
+            double stmva;
             double vc;
-            double v201;
+            double vicmsst;
             try
               {
 
                 //Verifica como tributa
                 staliq = AppState.TaxSettings.staliq;
-                n1 = AppState.TaxSettings.stred;
-                n2 = AppState.TaxSettings.stmva;
+                stred = AppState.TaxSettings.stred;
+                stmva = AppState.TaxSettings.stmva;
                 vc = AppState.items[item].vprod + AppState.items[item].vfrete + AppState.items[item].vseg + AppState.items[item].voutro - AppState.items[item].vdesc;
                 vc = double.Parse(vc.ToString("0.00"));
-                if (n1 > 0)
+                if (stred > 0)
                   {
                     //Reduz o valor b.c
-                    vc = vc * (1 - (n1 / 100));
+                    vc = vc * (1 - (stred / 100));
                     vc = double.Parse(vc.ToString("0.00"));
                   }
-                if (n2 > 0)
+                if (stmva > 0)
                   {
                     //Aplica o mva
-                    vc = vc + (vc * (n2 / 100));
+                    vc = vc + (vc * (stmva / 100));
                     vc = double.Parse(vc.ToString("0.00"));
                   }
                 //Calcula a st
-                v201 = vc * (staliq / 100);
-                v201 = double.Parse(v201.ToString("0.00"));
+                vicmsst = vc * (staliq / 100);
+                vicmsst = double.Parse(vicmsst.ToString("0.00"));
                 // As in ICMS30, the full ST is stored without subtracting any own-operation ICMS.
                 AppState.items[item].StBaseValue = vc;
-                AppState.items[item].StValue = v201;
+                AppState.items[item].StValue = vicmsst;
                 //Monta o xml
 
                 xped = "<ICMSSN201><orig>0</orig><CSOSN>201</CSOSN><modBCST>4</modBCST>";
-                if (n2 > 0)
+                if (stmva > 0)
                   {
-                    xped = xped + "<pMVAST>" + AppState.FormatDouble(n2, "0.00") + "</pMVAST>";
+                    xped = xped + "<pMVAST>" + AppState.FormatDouble(stmva, "0.00") + "</pMVAST>";
                   }
-                if (n1 > 0)
+                if (stred > 0)
                   {
-                    xped = xped + "<pRedBCST>" + AppState.FormatDouble(n1, "0.00") + "</pRedBCST>";
+                    xped = xped + "<pRedBCST>" + AppState.FormatDouble(stred, "0.00") + "</pRedBCST>";
                   }
-                xped = xped + "<vBCST>" + AppState.FormatDouble(vc, "0.00") + "</vBCST><pICMSST>" + AppState.FormatDouble(staliq, "0.00") + "</pICMSST><vICMSST>" + AppState.FormatDouble(v201, "0.00") + "</vICMSST></ICMSSN201>";
+                xped = xped + "<vBCST>" + AppState.FormatDouble(vc, "0.00") + "</vBCST><pICMSST>" + AppState.FormatDouble(staliq, "0.00") + "</pICMSST><vICMSST>" + AppState.FormatDouble(vicmsst, "0.00") + "</vICMSST></ICMSSN201>";
                 AppState.items[item].cicms = xped;
 
                 return true;
@@ -637,9 +636,9 @@ namespace MitaVio
           {
             string xped;
             double icmsaliq;
-            double n1;
+            double icmsred;
             double vc;
-            double v202;
+            double vicms;
             double staliq;
             double stred;
             double stmva;
@@ -649,19 +648,19 @@ namespace MitaVio
               {
                 //----Verifica o valor do icms
                 icmsaliq = AppState.TaxSettings.icmsaliq;
-                n1 = AppState.TaxSettings.icmsred;
+                icmsred = AppState.TaxSettings.icmsred;
                 vc = AppState.items[item].vprod + AppState.items[item].vfrete + AppState.items[item].vseg + AppState.items[item].voutro - AppState.items[item].vdesc;
                 vc = double.Parse(vc.ToString("0.00"));
-                if (n1 > 0)
+                if (icmsred > 0)
                   {
                     //Reduz o valor b.c
-                    vc = vc * (1 - (n1 / 100));
+                    vc = vc * (1 - (icmsred / 100));
                     vc = double.Parse(vc.ToString("0.00"));
                   }
-                // v202 is used only to reduce the ST amount; it is not stored on the item nor
+                // vicms is used only to reduce the ST amount; it is not stored on the item nor
                 // emitted.
-                v202 = vc * (icmsaliq / 100);
-                v202 = double.Parse(v202.ToString("0.00"));
+                vicms = vc * (icmsaliq / 100);
+                vicms = double.Parse(vicms.ToString("0.00"));
                 //--- Verifica como tributa o ICMSst
                 staliq = AppState.TaxSettings.staliq;
                 stred = AppState.TaxSettings.stred;
@@ -684,7 +683,7 @@ namespace MitaVio
                 vicmsst = vcst * (staliq / 100);
                 // Here the subtraction happens before rounding, unlike ICMS10 and ICMS70, which
                 // round the gross ST first.
-                vicmsst = vicmsst - v202;
+                vicmsst = vicmsst - vicms;
                 vicmsst = double.Parse(vicmsst.ToString("0.00"));
                 //Informa os resultados
                 AppState.items[item].StBaseValue = vcst;
@@ -744,31 +743,31 @@ namespace MitaVio
         public static bool ICMSSN900(int item)
           {
             string p;
-            double p9;
-            double aa;
-            double zz;
-            double p11;
+            double vbc;
+            double vicms;
+            double vbcst;
+            double vicmsst;
             try
               {
                 // Like ICMS90, this only writes out values already on the item and emits each
                 // group only when its base is positive.
-                p9 = AppState.items[item].bicms;
-                p9 = double.Parse(p9.ToString("0.00"));
-                aa = AppState.items[item].vicms;
-                aa = double.Parse(aa.ToString("0.00"));
-                zz = AppState.items[item].StBaseValue;
-                zz = double.Parse(zz.ToString("0.00"));
-                p11 = AppState.items[item].StValue;
-                p11 = double.Parse(p11.ToString("0.00"));
+                vbc = AppState.items[item].bicms;
+                vbc = double.Parse(vbc.ToString("0.00"));
+                vicms = AppState.items[item].vicms;
+                vicms = double.Parse(vicms.ToString("0.00"));
+                vbcst = AppState.items[item].StBaseValue;
+                vbcst = double.Parse(vbcst.ToString("0.00"));
+                vicmsst = AppState.items[item].StValue;
+                vicmsst = double.Parse(vicmsst.ToString("0.00"));
                 //Monta o xml
                 p = "<ICMSSN900><orig>0</orig><CSOSN>900</CSOSN>";
-                if (p9 > 0)
+                if (vbc > 0)
                 {
-                    p = p + "<modBC>3</modBC><vBC>" + AppState.FormatDouble(p9, "0.00") + "</vBC><pICMS>" + AppState.FormatDouble(0, "0.00") + "</pICMS><vICMS>" + AppState.FormatDouble(aa, "0.00") + "</vICMS>";
+                    p = p + "<modBC>3</modBC><vBC>" + AppState.FormatDouble(vbc, "0.00") + "</vBC><pICMS>" + AppState.FormatDouble(0, "0.00") + "</pICMS><vICMS>" + AppState.FormatDouble(vicms, "0.00") + "</vICMS>";
                 }
-                if (zz > 0)
+                if (vbcst > 0)
                 {
-                    p = p + "<modBCST>4</modBCST><vBCST>" + AppState.FormatDouble(zz, "0.00") + "</vBCST><pICMSST>" + AppState.FormatDouble(0, "0.00") + "</pICMSST><vICMSST>" + AppState.FormatDouble(p11, "0.00") + "</vICMSST>";
+                    p = p + "<modBCST>4</modBCST><vBCST>" + AppState.FormatDouble(vbcst, "0.00") + "</vBCST><pICMSST>" + AppState.FormatDouble(0, "0.00") + "</pICMSST><vICMSST>" + AppState.FormatDouble(vicmsst, "0.00") + "</vICMSST>";
                 }
                 p = p + "</ICMSSN900>";
                 AppState.items[item].cicms = p;
@@ -863,23 +862,23 @@ namespace MitaVio
           {
             string stg;
             double vc;
-            double a9;
+            double pr;
             double vpis;
             try
               {
                 vc = AppState.items[item].vprod + AppState.items[item].vfrete + AppState.items[item].vseg + AppState.items[item].voutro - AppState.items[item].vdesc;
                 vc = double.Parse(vc.ToString("0.00"));
-                a9 = AppState.TaxSettings.pisvlr;
-                a9 = double.Parse(a9.ToString("0.00"));
+                pr = AppState.TaxSettings.pisvlr;
+                pr = double.Parse(pr.ToString("0.00"));
                 // The amount is quantity times a per-unit value, rounded to cents after the
                 // multiplication. Example: 10 units at 0.15 gives 1.50. The computed vc is not
                 // used.
-                vpis = AppState.items[item].qcom * a9;
+                vpis = AppState.items[item].qcom * pr;
                 vpis = double.Parse(vpis.ToString("0.00"));
                 AppState.items[item].vpis = vpis;
                 // The CST is always 03 regardless of the caller; the quantity is written with
                 // three decimals.
-                stg = "<PIS><PISQtde><CST>03</CST><qBCProd>" + AppState.FormatDouble(AppState.items[item].qcom, "0.000") + "</qBCProd><vAliqProd>" + AppState.FormatDouble(a9, "0.00") + "</vAliqProd><vPIS>" + AppState.FormatDouble(vpis, "0.00") + "</vPIS></PISQtde></PIS>";
+                stg = "<PIS><PISQtde><CST>03</CST><qBCProd>" + AppState.FormatDouble(AppState.items[item].qcom, "0.000") + "</qBCProd><vAliqProd>" + AppState.FormatDouble(pr, "0.00") + "</vAliqProd><vPIS>" + AppState.FormatDouble(vpis, "0.00") + "</vPIS></PISQtde></PIS>";
                 AppState.items[item].cpis = stg;
                 return true;
               }
@@ -945,17 +944,16 @@ namespace MitaVio
             string txt12;
             double vc;
             double pr;
-            // The variable is named vpis but holds the COFINS amount, which is stored in vcofins.
-            double vpis;
+            double vcofins;
             try
               {
                 vc = AppState.items[item].vprod + AppState.items[item].vfrete + AppState.items[item].vseg + AppState.items[item].voutro - AppState.items[item].vdesc;
                 vc = double.Parse(vc.ToString("0.00"));
                 pr = AppState.TaxSettings.cofaliq;
-                vpis = vc * (pr / 100);
-                vpis = double.Parse(vpis.ToString("0.00"));
-                AppState.items[item].vcofins = vpis;
-                txt12 = "<COFINS><COFINSAliq><CST>" + cst.ToString("00") + "</CST><vBC>" + AppState.FormatDouble(vc, "0.00") + "</vBC><pCOFINS>" + AppState.FormatDouble(pr, "0.00") + "</pCOFINS><vCOFINS>" + AppState.FormatDouble(vpis, "0.00") + "</vCOFINS></COFINSAliq></COFINS>";
+                vcofins = vc * (pr / 100);
+                vcofins = double.Parse(vcofins.ToString("0.00"));
+                AppState.items[item].vcofins = vcofins;
+                txt12 = "<COFINS><COFINSAliq><CST>" + cst.ToString("00") + "</CST><vBC>" + AppState.FormatDouble(vc, "0.00") + "</vBC><pCOFINS>" + AppState.FormatDouble(pr, "0.00") + "</pCOFINS><vCOFINS>" + AppState.FormatDouble(vcofins, "0.00") + "</vCOFINS></COFINSAliq></COFINS>";
                 AppState.items[item].ccofins = txt12;
                 return true;
               }
