@@ -14,13 +14,13 @@ namespace MitaVio
         /// </summary>
         public static bool ICMS00(int item)
           {
-            string xped;
+            string xml;
             double icmsaliq;
             double vc;
             double vicms;
             try
               {
-                xped = "";
+                xml = "";
                 icmsaliq = 0;
                 //Pega a aliquita de ICMS da tributaçao
                 icmsaliq = AppState.TaxSettings.icmsaliq;
@@ -38,8 +38,8 @@ namespace MitaVio
                 AppState.items[item].bicms = vc;
                 AppState.items[item].vicms = vicms;
                 //Monta o xml
-                xped = "<ICMS00><orig>0</orig><CST>00</CST><modBC>3</modBC><vBC>" + AppState.FormatDouble(vc, "0.00") + "</vBC><pICMS>" + AppState.FormatDouble(icmsaliq, "0.00") + "</pICMS><vICMS>" + AppState.FormatDouble(vicms, "0.00") + "</vICMS></ICMS00>";
-                AppState.items[item].cicms = xped;
+                xml = "<ICMS00><orig>0</orig><CST>00</CST><modBC>3</modBC><vBC>" + AppState.FormatDouble(vc, "0.00") + "</vBC><pICMS>" + AppState.FormatDouble(icmsaliq, "0.00") + "</pICMS><vICMS>" + AppState.FormatDouble(vicms, "0.00") + "</vICMS></ICMS00>";
+                AppState.items[item].cicms = xml;
 
                 return true;
               }
@@ -54,7 +54,7 @@ namespace MitaVio
         /// </summary>
         public static bool ICMS10(int item)
           {
-            string p;
+            string xml;
             double icmsaliq;
             double vc;
             double vicms;
@@ -65,7 +65,7 @@ namespace MitaVio
             double vst;
             try
               {
-                p = "";
+                xml = "";
                 //--- ferifica de come tributa o icms
                 icmsaliq = AppState.TaxSettings.icmsaliq;
                 // The own-operation ICMS base here has no reduction; ICMS70 is the variant that
@@ -107,17 +107,17 @@ namespace MitaVio
                 AppState.items[item].StBaseValue = vcst;
                 AppState.items[item].StValue = vst;
                 //Monta o xml
-                p = "<ICMS10><orig>0</orig><CST>10</CST><modBC>3</modBC><vBC>" + AppState.FormatDouble(vc, "0.00") + "</vBC><pICMS>" + AppState.FormatDouble(icmsaliq, "0.00") + "</pICMS><vICMS>" + AppState.FormatDouble(vicms, "0.00") + "</vICMS><modBCST>4</modBCST>";
+                xml = "<ICMS10><orig>0</orig><CST>10</CST><modBC>3</modBC><vBC>" + AppState.FormatDouble(vc, "0.00") + "</vBC><pICMS>" + AppState.FormatDouble(icmsaliq, "0.00") + "</pICMS><vICMS>" + AppState.FormatDouble(vicms, "0.00") + "</vICMS><modBCST>4</modBCST>";
                 if (stmva > 0)
                   {
-                    p = p + "<pMVAST>" + AppState.FormatDouble(stmva, "0.00") + "</pMVAST>";
+                    xml = xml + "<pMVAST>" + AppState.FormatDouble(stmva, "0.00") + "</pMVAST>";
                   }
                 if (stred > 0)
                   {
-                    p = p + "<pRedBCST>" + AppState.FormatDouble(stred, "0.00") + "</pRedBCST>";
+                    xml = xml + "<pRedBCST>" + AppState.FormatDouble(stred, "0.00") + "</pRedBCST>";
                   }
-                p = p + "<vBCST>" + AppState.FormatDouble(vcst, "0.00") + "</vBCST><pICMSST>" + AppState.FormatDouble(staliq, "0.00") + "</pICMSST><vICMSST>" + AppState.FormatDouble(vst, "0.00") + "</vICMSST></ICMS10>";
-                AppState.items[item].cicms = p;
+                xml = xml + "<vBCST>" + AppState.FormatDouble(vcst, "0.00") + "</vBCST><pICMSST>" + AppState.FormatDouble(staliq, "0.00") + "</pICMSST><vICMSST>" + AppState.FormatDouble(vst, "0.00") + "</vICMSST></ICMS10>";
+                AppState.items[item].cicms = xml;
 
                 return true;
               }
@@ -132,7 +132,7 @@ namespace MitaVio
         /// </summary>
         public static bool ICMS20(int item)
           {
-            string p;
+            string xml;
             double icmsaliq;
             double vc;
             double vicms;
@@ -165,9 +165,9 @@ namespace MitaVio
 
                 AppState.items[item].vicms = vicmsred;
                 // pRedBC is always written here, even when icmsred is zero.
-                p = "<ICMS20><orig>0</orig><CST>20</CST><modBC>3</modBC><pRedBC>" + AppState.FormatDouble(icmsred, "0.00") + "</pRedBC><vBC>" + AppState.FormatDouble(vc, "0.00") + "</vBC><pICMS>" + AppState.FormatDouble(icmsaliq, "0.00") + "</pICMS><vICMS>" + AppState.FormatDouble(vicmsred, "0.00") + "</vICMS></ICMS20>";
+                xml = "<ICMS20><orig>0</orig><CST>20</CST><modBC>3</modBC><pRedBC>" + AppState.FormatDouble(icmsred, "0.00") + "</pRedBC><vBC>" + AppState.FormatDouble(vc, "0.00") + "</vBC><pICMS>" + AppState.FormatDouble(icmsaliq, "0.00") + "</pICMS><vICMS>" + AppState.FormatDouble(vicmsred, "0.00") + "</vICMS></ICMS20>";
 
-                AppState.items[item].cicms = p;
+                AppState.items[item].cicms = xml;
 
                 return true;
               }
@@ -182,7 +182,7 @@ namespace MitaVio
         /// </summary>
         public static bool ICMS30(int item)
           {
-            string z;
+            string xml;
             double staliq;
             double vc;
             double vst;
@@ -215,17 +215,17 @@ namespace MitaVio
                 AppState.items[item].StBaseValue = vc;
                 AppState.items[item].StValue = vst;
                 //Monta o xml
-                z = "<ICMS30><orig>0</orig><CST>30</CST><modBCST>4</modBCST>";
+                xml = "<ICMS30><orig>0</orig><CST>30</CST><modBCST>4</modBCST>";
                 if (stmva > 0)
                   {
-                    z = z + "<pMVAST>" + AppState.FormatDouble(stmva, "0.00") + "</pMVAST>";
+                    xml = xml + "<pMVAST>" + AppState.FormatDouble(stmva, "0.00") + "</pMVAST>";
                   }
                 if (stred > 0)
                   {
-                    z = z + "<pRedBCST>" + AppState.FormatDouble(stred, "0.00") + "</pRedBCST>";
+                    xml = xml + "<pRedBCST>" + AppState.FormatDouble(stred, "0.00") + "</pRedBCST>";
                   }
-                z = z + "<vBCST>" + AppState.FormatDouble(vc, "0.00") + "</vBCST><pICMSST>" + AppState.FormatDouble(staliq, "0.00") + "</pICMSST><vICMSST>" + AppState.FormatDouble(vst, "0.00") + "</vICMSST></ICMS30>";
-                AppState.items[item].cicms = z;
+                xml = xml + "<vBCST>" + AppState.FormatDouble(vc, "0.00") + "</vBCST><pICMSST>" + AppState.FormatDouble(staliq, "0.00") + "</pICMSST><vICMSST>" + AppState.FormatDouble(vst, "0.00") + "</vICMSST></ICMS30>";
+                AppState.items[item].cicms = xml;
 
                 return true;
               }
@@ -240,12 +240,12 @@ namespace MitaVio
         /// </summary>
         public static bool ICMS40(int item)
           {
-            string p;
+            string xml;
             try
               {
                 // ICMS41 and ICMS50 reuse this same ICMS40 wrapper and change only the CST value.
-                p = "<ICMS40><orig>0</orig><CST>40</CST></ICMS40>";
-                AppState.items[item].cicms = p;
+                xml = "<ICMS40><orig>0</orig><CST>40</CST></ICMS40>";
+                AppState.items[item].cicms = xml;
 
                 return true;
               }
@@ -260,11 +260,11 @@ namespace MitaVio
         /// </summary>
         public static bool ICMS41(int item)
           {
-            string n;
+            string xml;
             try
               {
-                n = "<ICMS40><orig>0</orig><CST>41</CST></ICMS40>";
-                AppState.items[item].cicms = n;
+                xml = "<ICMS40><orig>0</orig><CST>41</CST></ICMS40>";
+                AppState.items[item].cicms = xml;
 
                 return true;
               }
@@ -279,11 +279,11 @@ namespace MitaVio
         /// </summary>
         public static bool ICMS50(int item)
           {
-            string xped;
+            string xml;
             try
               {
-                xped = "<ICMS40><orig>0</orig><CST>50</CST></ICMS40>";
-                AppState.items[item].cicms = xped;
+                xml = "<ICMS40><orig>0</orig><CST>50</CST></ICMS40>";
+                AppState.items[item].cicms = xml;
                 return true;
               }
             catch (Exception ex)
@@ -297,7 +297,7 @@ namespace MitaVio
         /// </summary>
         public static bool ICMS51(int item)
           {
-            string xped;
+            string xml;
             double icmsaliq;
             double vc;
             double vicms;
@@ -337,13 +337,13 @@ namespace MitaVio
                 AppState.items[item].vicms = vicms - vicmsdif;
                 AppState.items[item].vicmsdeson = vicmsdif;
                 //Monta o xml
-                xped = "<ICMS51><orig>0</orig><CST>51</CST><modBC>3</modBC>";
+                xml = "<ICMS51><orig>0</orig><CST>51</CST><modBC>3</modBC>";
                 if (icmsred > 0)
                   {
-                    xped = xped + "<pRedBC>" + AppState.FormatDouble(icmsred, "0.00") + "</pRedBC>";
+                    xml = xml + "<pRedBC>" + AppState.FormatDouble(icmsred, "0.00") + "</pRedBC>";
                   }
-                xped = xped + "<vBC>" + AppState.FormatDouble(vc, "0.00") + "</vBC><pICMS>" + AppState.FormatDouble(icmsaliq, "0.00") + "</pICMS><vICMSOp>" + AppState.FormatDouble(vicms, "0.00") + "</vICMSOp><pDif>" + AppState.FormatDouble(pdif, "0.00") + "</pDif><vICMSDif>" + AppState.FormatDouble(vicmsdif, "0.00") + "</vICMSDif><vICMS>" + AppState.FormatDouble(vicms - vicmsdif, "0.00") + "</vICMS></ICMS51>";
-                AppState.items[item].cicms = xped;
+                xml = xml + "<vBC>" + AppState.FormatDouble(vc, "0.00") + "</vBC><pICMS>" + AppState.FormatDouble(icmsaliq, "0.00") + "</pICMS><vICMSOp>" + AppState.FormatDouble(vicms, "0.00") + "</vICMSOp><pDif>" + AppState.FormatDouble(pdif, "0.00") + "</pDif><vICMSDif>" + AppState.FormatDouble(vicmsdif, "0.00") + "</vICMSDif><vICMS>" + AppState.FormatDouble(vicms - vicmsdif, "0.00") + "</vICMS></ICMS51>";
+                AppState.items[item].cicms = xml;
                 return true;
               }
             catch (Exception ex)
@@ -358,7 +358,7 @@ namespace MitaVio
         /// </summary>
         public static bool ICMS60(int item)
           {
-            string xped;
+            string xml;
             double bc;
             try
               {
@@ -371,8 +371,8 @@ namespace MitaVio
                 AppState.items[item].bicms = 0;
                 AppState.items[item].vicms = 0;
                 //Monta xml
-                xped = "<ICMS60><orig>0</orig><CST>60</CST><vBCSTRet>" + AppState.FormatDouble(bc, "0.00") + "</vBCSTRet><vICMSSTRet>" + AppState.FormatDouble(0, "0.00") + "</vICMSSTRet></ICMS60>";
-                AppState.items[item].cicms = xped;
+                xml = "<ICMS60><orig>0</orig><CST>60</CST><vBCSTRet>" + AppState.FormatDouble(bc, "0.00") + "</vBCSTRet><vICMSSTRet>" + AppState.FormatDouble(0, "0.00") + "</vICMSSTRet></ICMS60>";
+                AppState.items[item].cicms = xml;
 
                 return true;
               }
@@ -387,7 +387,7 @@ namespace MitaVio
         /// </summary>
         public static bool ICMS70(int item)
           {
-            string xped;
+            string xml;
             double icmsaliq;
             double vc;
             double vicms;
@@ -447,22 +447,22 @@ namespace MitaVio
                 AppState.items[item].StBaseValue = vcst;
                 AppState.items[item].StValue = vicmsst;
                 //Monta o xml
-                xped = "<ICMS70><orig>0</orig><CST>70</CST><modBC>3</modBC>";
+                xml = "<ICMS70><orig>0</orig><CST>70</CST><modBC>3</modBC>";
                 if (icmsred > 0)
                 {
-                    xped = xped + "<pRedBC>" + AppState.FormatDouble(icmsred, "0.00") + "</pRedBC>";
+                    xml = xml + "<pRedBC>" + AppState.FormatDouble(icmsred, "0.00") + "</pRedBC>";
                 }
-                xped = xped + "<vBC>" + AppState.FormatDouble(vc, "0.00") + "</vBC><pICMS>" + AppState.FormatDouble(icmsaliq, "0.00") + "</pICMS><vICMS>" + AppState.FormatDouble(vicms, "0.00") + "</vICMS><modBCST>4</modBCST>";
+                xml = xml + "<vBC>" + AppState.FormatDouble(vc, "0.00") + "</vBC><pICMS>" + AppState.FormatDouble(icmsaliq, "0.00") + "</pICMS><vICMS>" + AppState.FormatDouble(vicms, "0.00") + "</vICMS><modBCST>4</modBCST>";
                 if (stmva > 0)
                   {
-                    xped = xped + "<pMVAST>" + AppState.FormatDouble(stmva, "0.00") + "</pMVAST>";
+                    xml = xml + "<pMVAST>" + AppState.FormatDouble(stmva, "0.00") + "</pMVAST>";
                   }
                 if (stred > 0)
                   {
-                    xped = xped + "<pRedBCST>" + AppState.FormatDouble(stred, "0.00") + "</pRedBCST>";
+                    xml = xml + "<pRedBCST>" + AppState.FormatDouble(stred, "0.00") + "</pRedBCST>";
                   }
-                xped = xped + "<vBCST>" + AppState.FormatDouble(vcst, "0.00") + "</vBCST><pICMSST>" + AppState.FormatDouble(staliq, "0.00") + "</pICMSST><vICMSST>" + AppState.FormatDouble(vicmsst, "0.00") + "</vICMSST></ICMS70>";
-                AppState.items[item].cicms = xped;
+                xml = xml + "<vBCST>" + AppState.FormatDouble(vcst, "0.00") + "</vBCST><pICMSST>" + AppState.FormatDouble(staliq, "0.00") + "</pICMSST><vICMSST>" + AppState.FormatDouble(vicmsst, "0.00") + "</vICMSST></ICMS70>";
+                AppState.items[item].cicms = xml;
 
                 return true;
               }
@@ -477,7 +477,7 @@ namespace MitaVio
         /// </summary>
         public static bool ICMS90(int item)
           {
-            string xped;
+            string xml;
             double vbc;
             double vicms;
             double vbcst;
@@ -495,19 +495,19 @@ namespace MitaVio
                 vicmsst = AppState.items[item].StValue;
                 vicmsst = double.Parse(vicmsst.ToString("0.00"));
                 //Monta xml
-                xped = "<ICMS90><orig>0</orig><CST>90</CST>";
+                xml = "<ICMS90><orig>0</orig><CST>90</CST>";
                 // Each group is emitted only when its base is positive; with both zero the
                 // fragment holds only orig and CST. The rate is always written as 0.00.
                 if (vbc > 0)
                 {
-                    xped = xped + "<modBC>3</modBC><vBC>" + AppState.FormatDouble(vbc, "0.00") + "</vBC><pICMS>" + AppState.FormatDouble(0, "0.00") + "</pICMS><vICMS>" + AppState.FormatDouble(vicms, "0.00") + "</vICMS>";
+                    xml = xml + "<modBC>3</modBC><vBC>" + AppState.FormatDouble(vbc, "0.00") + "</vBC><pICMS>" + AppState.FormatDouble(0, "0.00") + "</pICMS><vICMS>" + AppState.FormatDouble(vicms, "0.00") + "</vICMS>";
                 }
                 if (vbcst > 0)
                 {
-                    xped = xped + "<modBCST>4</modBCST><vBCST>" + AppState.FormatDouble(vbcst, "0.00") + "</vBCST><pICMSST>" + AppState.FormatDouble(0, "0.00") + "</pICMSST><vICMSST>" + AppState.FormatDouble(vicmsst, "0.00") + "</vICMSST>";
+                    xml = xml + "<modBCST>4</modBCST><vBCST>" + AppState.FormatDouble(vbcst, "0.00") + "</vBCST><pICMSST>" + AppState.FormatDouble(0, "0.00") + "</pICMSST><vICMSST>" + AppState.FormatDouble(vicmsst, "0.00") + "</vICMSST>";
                 }
-                xped = xped + "</ICMS90>";
-                AppState.items[item].cicms = xped;
+                xml = xml + "</ICMS90>";
+                AppState.items[item].cicms = xml;
                 return true;
               }
             catch (Exception ex)
@@ -521,7 +521,7 @@ namespace MitaVio
         /// </summary>
         public static bool ICMSSN101(int item)
           {
-            string xped;
+            string xml;
             double icmsaliq;
             double vc;
             double vcred;
@@ -539,8 +539,8 @@ namespace MitaVio
                 AppState.items[item].vcredicms = vcred;
                 //Monta o xml
 
-                xped = "<ICMSSN101><orig>0</orig><CSOSN>101</CSOSN><pCredSN>" + AppState.FormatDouble(icmsaliq, "0.00") + "</pCredSN><vCredICMSSN>" + AppState.FormatDouble(vcred, "0.00") + "</vCredICMSSN></ICMSSN101>";                
-                AppState.items[item].cicms = xped;
+                xml = "<ICMSSN101><orig>0</orig><CSOSN>101</CSOSN><pCredSN>" + AppState.FormatDouble(icmsaliq, "0.00") + "</pCredSN><vCredICMSSN>" + AppState.FormatDouble(vcred, "0.00") + "</vCredICMSSN></ICMSSN101>";                
+                AppState.items[item].cicms = xml;
                 return true;
               }
             catch (Exception ex)
@@ -554,13 +554,13 @@ namespace MitaVio
         /// </summary>
         public static bool ICMSSN102(int item, int cst)
           {
-            string xped;
+            string xml;
             try
               {
                 // The caller's code is written as three digits, so 102, 103, 300 or 400 all share
                 // this ICMSSN102 wrapper. Example: 103 gives "103".
-                xped = "<ICMSSN102><orig>0</orig><CSOSN>" + cst.ToString("000") + "</CSOSN></ICMSSN102>";
-                AppState.items[item].cicms = xped;
+                xml = "<ICMSSN102><orig>0</orig><CSOSN>" + cst.ToString("000") + "</CSOSN></ICMSSN102>";
+                AppState.items[item].cicms = xml;
                 return true;
               }
             catch (Exception ex)
@@ -574,7 +574,7 @@ namespace MitaVio
         /// </summary>
         public static bool ICMSSN201(int item)
           {
-            string xped;
+            string xml;
             double staliq;
             double stred;
             double stmva;
@@ -609,17 +609,17 @@ namespace MitaVio
                 AppState.items[item].StValue = vicmsst;
                 //Monta o xml
 
-                xped = "<ICMSSN201><orig>0</orig><CSOSN>201</CSOSN><modBCST>4</modBCST>";
+                xml = "<ICMSSN201><orig>0</orig><CSOSN>201</CSOSN><modBCST>4</modBCST>";
                 if (stmva > 0)
                   {
-                    xped = xped + "<pMVAST>" + AppState.FormatDouble(stmva, "0.00") + "</pMVAST>";
+                    xml = xml + "<pMVAST>" + AppState.FormatDouble(stmva, "0.00") + "</pMVAST>";
                   }
                 if (stred > 0)
                   {
-                    xped = xped + "<pRedBCST>" + AppState.FormatDouble(stred, "0.00") + "</pRedBCST>";
+                    xml = xml + "<pRedBCST>" + AppState.FormatDouble(stred, "0.00") + "</pRedBCST>";
                   }
-                xped = xped + "<vBCST>" + AppState.FormatDouble(vc, "0.00") + "</vBCST><pICMSST>" + AppState.FormatDouble(staliq, "0.00") + "</pICMSST><vICMSST>" + AppState.FormatDouble(vicmsst, "0.00") + "</vICMSST></ICMSSN201>";
-                AppState.items[item].cicms = xped;
+                xml = xml + "<vBCST>" + AppState.FormatDouble(vc, "0.00") + "</vBCST><pICMSST>" + AppState.FormatDouble(staliq, "0.00") + "</pICMSST><vICMSST>" + AppState.FormatDouble(vicmsst, "0.00") + "</vICMSST></ICMSSN201>";
+                AppState.items[item].cicms = xml;
 
                 return true;
               }
@@ -634,7 +634,7 @@ namespace MitaVio
         /// </summary>
         public static bool ICMSSN202(int item)
           {
-            string xped;
+            string xml;
             double icmsaliq;
             double icmsred;
             double vc;
@@ -690,18 +690,18 @@ namespace MitaVio
                 AppState.items[item].StValue = vicmsst;
                 //Monta o xml
                 
-                xped = "<ICMSSN202><orig>0</orig><CSOSN>202</CSOSN>";
-                xped = xped + "<modBCST>4</modBCST>";
+                xml = "<ICMSSN202><orig>0</orig><CSOSN>202</CSOSN>";
+                xml = xml + "<modBCST>4</modBCST>";
                 if (stmva > 0)
                 {
-                    xped = xped + "<pMVAST>" + AppState.FormatDouble(stmva, "0.00") + "</pMVAST>";
+                    xml = xml + "<pMVAST>" + AppState.FormatDouble(stmva, "0.00") + "</pMVAST>";
                 }
                 if (stred > 0)
                 {
-                    xped = xped + "<pRedBCST>" + AppState.FormatDouble(stred, "0.00") + "</pRedBCST>";
+                    xml = xml + "<pRedBCST>" + AppState.FormatDouble(stred, "0.00") + "</pRedBCST>";
                 }
-                xped = xped + "<vBCST>" + AppState.FormatDouble(vcst, "0.00") + "</vBCST><pICMSST>" + AppState.FormatDouble(staliq, "0.00") + "</pICMSST><vICMSST>" + AppState.FormatDouble(vicmsst, "0.00") + "</vICMSST></ICMSSN202>";
-                AppState.items[item].cicms = xped;
+                xml = xml + "<vBCST>" + AppState.FormatDouble(vcst, "0.00") + "</vBCST><pICMSST>" + AppState.FormatDouble(staliq, "0.00") + "</pICMSST><vICMSST>" + AppState.FormatDouble(vicmsst, "0.00") + "</vICMSST></ICMSSN202>";
+                AppState.items[item].cicms = xml;
 
                 return true;
               }
@@ -716,7 +716,7 @@ namespace MitaVio
         /// </summary>
         public static bool ICMSSN500(int item)
           {
-            string p;
+            string xml;
             double vc;
             try
               {
@@ -727,8 +727,8 @@ namespace MitaVio
                 AppState.items[item].bicms = 0;
                 AppState.items[item].vicms = 0;
                 //Monta o xml
-                p = "<ICMSSN500><orig>0</orig><CSOSN>500</CSOSN><vBCSTRet>" + AppState.FormatDouble(vc, "0.00") + "</vBCSTRet><vICMSSTRet>" + AppState.FormatDouble(0, "0.00") + "</vICMSSTRet></ICMSSN500>";
-                AppState.items[item].cicms = p;
+                xml = "<ICMSSN500><orig>0</orig><CSOSN>500</CSOSN><vBCSTRet>" + AppState.FormatDouble(vc, "0.00") + "</vBCSTRet><vICMSSTRet>" + AppState.FormatDouble(0, "0.00") + "</vICMSSTRet></ICMSSN500>";
+                AppState.items[item].cicms = xml;
                 return true;
               }
             catch (Exception ex)
@@ -742,7 +742,7 @@ namespace MitaVio
         /// </summary>
         public static bool ICMSSN900(int item)
           {
-            string p;
+            string xml;
             double vbc;
             double vicms;
             double vbcst;
@@ -760,17 +760,17 @@ namespace MitaVio
                 vicmsst = AppState.items[item].StValue;
                 vicmsst = double.Parse(vicmsst.ToString("0.00"));
                 //Monta o xml
-                p = "<ICMSSN900><orig>0</orig><CSOSN>900</CSOSN>";
+                xml = "<ICMSSN900><orig>0</orig><CSOSN>900</CSOSN>";
                 if (vbc > 0)
                 {
-                    p = p + "<modBC>3</modBC><vBC>" + AppState.FormatDouble(vbc, "0.00") + "</vBC><pICMS>" + AppState.FormatDouble(0, "0.00") + "</pICMS><vICMS>" + AppState.FormatDouble(vicms, "0.00") + "</vICMS>";
+                    xml = xml + "<modBC>3</modBC><vBC>" + AppState.FormatDouble(vbc, "0.00") + "</vBC><pICMS>" + AppState.FormatDouble(0, "0.00") + "</pICMS><vICMS>" + AppState.FormatDouble(vicms, "0.00") + "</vICMS>";
                 }
                 if (vbcst > 0)
                 {
-                    p = p + "<modBCST>4</modBCST><vBCST>" + AppState.FormatDouble(vbcst, "0.00") + "</vBCST><pICMSST>" + AppState.FormatDouble(0, "0.00") + "</pICMSST><vICMSST>" + AppState.FormatDouble(vicmsst, "0.00") + "</vICMSST>";
+                    xml = xml + "<modBCST>4</modBCST><vBCST>" + AppState.FormatDouble(vbcst, "0.00") + "</vBCST><pICMSST>" + AppState.FormatDouble(0, "0.00") + "</pICMSST><vICMSST>" + AppState.FormatDouble(vicmsst, "0.00") + "</vICMSST>";
                 }
-                p = p + "</ICMSSN900>";
-                AppState.items[item].cicms = p;
+                xml = xml + "</ICMSSN900>";
+                AppState.items[item].cicms = xml;
                 return true;
               }
             catch (Exception ex)
@@ -784,7 +784,7 @@ namespace MitaVio
         /// </summary>
         public static bool IPITrib(int item, int cst)
           {
-            string g;
+            string xml;
             double vc;
             double aliq;
             double vipi;
@@ -799,8 +799,8 @@ namespace MitaVio
                 vipi = double.Parse(vipi.ToString("0.00"));
                 AppState.items[item].vipi = vipi;
                 // cEnq is always 999, and the CST is written as two digits.
-                g = "<IPI><cEnq>999</cEnq><IPITrib><CST>" + cst.ToString("00") + "</CST><vBC>" + AppState.FormatDouble(vc, "0.00") + "</vBC><pIPI>" + AppState.FormatDouble(aliq, "0.00") + "</pIPI><vIPI>" + AppState.FormatDouble(vipi, "0.00") + "</vIPI></IPITrib></IPI>";
-                AppState.items[item].cipi = g;
+                xml = "<IPI><cEnq>999</cEnq><IPITrib><CST>" + cst.ToString("00") + "</CST><vBC>" + AppState.FormatDouble(vc, "0.00") + "</vBC><pIPI>" + AppState.FormatDouble(aliq, "0.00") + "</pIPI><vIPI>" + AppState.FormatDouble(vipi, "0.00") + "</vIPI></IPITrib></IPI>";
+                AppState.items[item].cipi = xml;
                 return true;
               }
             catch (Exception ex)
@@ -814,12 +814,12 @@ namespace MitaVio
         /// </summary>
         public static bool IPINT(int item, int cst)
           {
-            string g;
+            string xml;
             try
               {
                 AppState.items[item].vipi = 0;
-                g = "<IPI><cEnq>999</cEnq><IPINT><CST>" + cst.ToString("00") + "</CST></IPINT></IPI>";
-                AppState.items[item].cipi = g;
+                xml = "<IPI><cEnq>999</cEnq><IPINT><CST>" + cst.ToString("00") + "</CST></IPINT></IPI>";
+                AppState.items[item].cipi = xml;
                 return true;
               }
             catch (Exception ex)
@@ -833,7 +833,7 @@ namespace MitaVio
         /// </summary>
         public static bool PISAliq(int item, int cst)
           {
-            string y;
+            string xml;
             double vc;
             double pr;
             double vpis;
@@ -845,8 +845,8 @@ namespace MitaVio
                 vpis = vc * (pr / 100);
                 vpis = double.Parse(vpis.ToString("0.00"));
                 AppState.items[item].vpis = vpis;
-                y = "<PIS><PISAliq><CST>" + cst.ToString("00") + "</CST><vBC>" + AppState.FormatDouble(vc, "0.00") + "</vBC><pPIS>" + AppState.FormatDouble(pr, "0.00") + "</pPIS><vPIS>" + AppState.FormatDouble(vpis, "0.00") + "</vPIS></PISAliq></PIS>";
-                AppState.items[item].cpis = y;
+                xml = "<PIS><PISAliq><CST>" + cst.ToString("00") + "</CST><vBC>" + AppState.FormatDouble(vc, "0.00") + "</vBC><pPIS>" + AppState.FormatDouble(pr, "0.00") + "</pPIS><vPIS>" + AppState.FormatDouble(vpis, "0.00") + "</vPIS></PISAliq></PIS>";
+                AppState.items[item].cpis = xml;
                 return true;
               }
             catch (Exception ex)
@@ -860,7 +860,7 @@ namespace MitaVio
         /// </summary>
         public static bool PISQtde(int item)
           {
-            string stg;
+            string xml;
             double vc;
             double pr;
             double vpis;
@@ -878,8 +878,8 @@ namespace MitaVio
                 AppState.items[item].vpis = vpis;
                 // The CST is always 03 regardless of the caller; the quantity is written with
                 // three decimals.
-                stg = "<PIS><PISQtde><CST>03</CST><qBCProd>" + AppState.FormatDouble(AppState.items[item].qcom, "0.000") + "</qBCProd><vAliqProd>" + AppState.FormatDouble(pr, "0.00") + "</vAliqProd><vPIS>" + AppState.FormatDouble(vpis, "0.00") + "</vPIS></PISQtde></PIS>";
-                AppState.items[item].cpis = stg;
+                xml = "<PIS><PISQtde><CST>03</CST><qBCProd>" + AppState.FormatDouble(AppState.items[item].qcom, "0.000") + "</qBCProd><vAliqProd>" + AppState.FormatDouble(pr, "0.00") + "</vAliqProd><vPIS>" + AppState.FormatDouble(vpis, "0.00") + "</vPIS></PISQtde></PIS>";
+                AppState.items[item].cpis = xml;
                 return true;
               }
             catch (Exception ex)
@@ -893,12 +893,12 @@ namespace MitaVio
         /// </summary>
         public static bool PISNT(int item, int cst)
           {
-            string p;
+            string xml;
             try
               {
                 AppState.items[item].vpis = 0;
-                p = "<PIS><PISNT><CST>" + cst.ToString("00") + "</CST></PISNT></PIS>";
-                AppState.items[item].cpis = p;
+                xml = "<PIS><PISNT><CST>" + cst.ToString("00") + "</CST></PISNT></PIS>";
+                AppState.items[item].cpis = xml;
                 return true;
               }
             catch (Exception ex)
@@ -912,7 +912,7 @@ namespace MitaVio
         /// </summary>
         public static bool PISOutr(int item, int cst)
           {
-            string txt11;
+            string xml;
             double vc;
             double pr;
             double vpis;
@@ -926,8 +926,8 @@ namespace MitaVio
                 vpis = AppState.items[item].vpis;
                 vpis = double.Parse(vpis.ToString("0.00"));
 
-                txt11 = "<PIS><PISOutr><CST>" + cst.ToString("00") + "</CST><vBC>" + AppState.FormatDouble(vc, "0.00") + "</vBC><pPIS>" + AppState.FormatDouble(pr, "0.00") + "</pPIS><vPIS>" + AppState.FormatDouble(vpis, "0.00") + "</vPIS></PISOutr></PIS>";
-                AppState.items[item].cpis = txt11;
+                xml = "<PIS><PISOutr><CST>" + cst.ToString("00") + "</CST><vBC>" + AppState.FormatDouble(vc, "0.00") + "</vBC><pPIS>" + AppState.FormatDouble(pr, "0.00") + "</pPIS><vPIS>" + AppState.FormatDouble(vpis, "0.00") + "</vPIS></PISOutr></PIS>";
+                AppState.items[item].cpis = xml;
                 return true;
               }
             catch (Exception ex)
@@ -941,7 +941,7 @@ namespace MitaVio
         /// </summary>
         public static bool COFINSAliq(int item, int cst)
           {
-            string txt12;
+            string xml;
             double vc;
             double pr;
             double vcofins;
@@ -953,8 +953,8 @@ namespace MitaVio
                 vcofins = vc * (pr / 100);
                 vcofins = double.Parse(vcofins.ToString("0.00"));
                 AppState.items[item].vcofins = vcofins;
-                txt12 = "<COFINS><COFINSAliq><CST>" + cst.ToString("00") + "</CST><vBC>" + AppState.FormatDouble(vc, "0.00") + "</vBC><pCOFINS>" + AppState.FormatDouble(pr, "0.00") + "</pCOFINS><vCOFINS>" + AppState.FormatDouble(vcofins, "0.00") + "</vCOFINS></COFINSAliq></COFINS>";
-                AppState.items[item].ccofins = txt12;
+                xml = "<COFINS><COFINSAliq><CST>" + cst.ToString("00") + "</CST><vBC>" + AppState.FormatDouble(vc, "0.00") + "</vBC><pCOFINS>" + AppState.FormatDouble(pr, "0.00") + "</pCOFINS><vCOFINS>" + AppState.FormatDouble(vcofins, "0.00") + "</vCOFINS></COFINSAliq></COFINS>";
+                AppState.items[item].ccofins = xml;
                 return true;
               }
             catch (Exception ex)
@@ -968,7 +968,7 @@ namespace MitaVio
         /// </summary>
         public static bool COFINSQtde(int item)
           {
-            string txt13;
+            string xml;
             double vc;
             double pr;
             double vcofins;
@@ -982,8 +982,8 @@ namespace MitaVio
                 vcofins = AppState.items[item].qcom * pr;
                 vcofins = double.Parse(vcofins.ToString("0.00"));
                 AppState.items[item].vcofins = vcofins;
-                txt13 = "<COFINS><COFINSQtde><CST>03</CST><qBCProd>" + AppState.FormatDouble(AppState.items[item].qcom, "0.000") + "</qBCProd><vAliqProd>" + AppState.FormatDouble(pr, "0.00") + "</vAliqProd><vCOFINS>" + AppState.FormatDouble(vcofins, "0.00") + "</vCOFINS></COFINSQtde></COFINS>";
-                AppState.items[item].ccofins = txt13;
+                xml = "<COFINS><COFINSQtde><CST>03</CST><qBCProd>" + AppState.FormatDouble(AppState.items[item].qcom, "0.000") + "</qBCProd><vAliqProd>" + AppState.FormatDouble(pr, "0.00") + "</vAliqProd><vCOFINS>" + AppState.FormatDouble(vcofins, "0.00") + "</vCOFINS></COFINSQtde></COFINS>";
+                AppState.items[item].ccofins = xml;
                 return true;
               }
             catch (Exception ex)
@@ -997,12 +997,12 @@ namespace MitaVio
         /// </summary>
         public static bool COFINSNT(int item, int cst)
           {
-            string txt13;
+            string xml;
             try
               {
                 AppState.items[item].vcofins = 0;
-                txt13 = "<COFINS><COFINSNT><CST>" + cst.ToString("00") + "</CST></COFINSNT></COFINS>";
-                AppState.items[item].ccofins = txt13;
+                xml = "<COFINS><COFINSNT><CST>" + cst.ToString("00") + "</CST></COFINSNT></COFINS>";
+                AppState.items[item].ccofins = xml;
                 return true;
               }
             catch (Exception ex)
@@ -1016,7 +1016,7 @@ namespace MitaVio
         /// </summary>
         public static bool COFINSOutr(int item, int cst)
           {
-            string txt14;
+            string xml;
             double vc;
             double pr;
             double vcofins;
@@ -1029,8 +1029,8 @@ namespace MitaVio
                 pr = 0;
                 vcofins = AppState.items[item].vcofins;
                 vcofins = double.Parse(vcofins.ToString("0.00"));
-                txt14 = "<COFINS><COFINSOutr><CST>" + cst.ToString("00") + "</CST><vBC>" + AppState.FormatDouble(vc, "0.00") + "</vBC><pCOFINS>" + AppState.FormatDouble(pr, "0.00") + "</pCOFINS><vCOFINS>" + AppState.FormatDouble(vcofins, "0.00") + "</vCOFINS></COFINSOutr></COFINS>";
-                AppState.items[item].ccofins = txt14;
+                xml = "<COFINS><COFINSOutr><CST>" + cst.ToString("00") + "</CST><vBC>" + AppState.FormatDouble(vc, "0.00") + "</vBC><pCOFINS>" + AppState.FormatDouble(pr, "0.00") + "</pCOFINS><vCOFINS>" + AppState.FormatDouble(vcofins, "0.00") + "</vCOFINS></COFINSOutr></COFINS>";
+                AppState.items[item].ccofins = xml;
                 return true;
               }
             catch (Exception ex)
