@@ -76,7 +76,7 @@ namespace MitaVio
         public static string ticms = "";
         public static string tpis = "";
         public static string tipi = "";
-        public static string CfopCode = "";
+        public static string tcfop = "";
 
         public static string consid = "";
         public static string consds = "";

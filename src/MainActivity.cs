@@ -219,7 +219,7 @@ namespace MitaVio
 
                 var StreamReaderObj2 = EsteLocal.GetManifestResourceStream("MitaVio.tabelacfops.xml");
                 var TextReadObj2 = new StreamReader(StreamReaderObj2);
-                AppState.CfopCode = TextReadObj2.ReadToEnd();
+                AppState.tcfop = TextReadObj2.ReadToEnd();
                 TextReadObj2.Close();
                 TextReadObj2.Dispose();
                 StreamReaderObj2.Dispose();

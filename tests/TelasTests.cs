@@ -58,7 +58,7 @@ namespace MitaVio.Tests
             Assert.True(Path.IsPathRooted(DatabaseHelper.LocalArquivo()) && File.Exists(DatabaseHelper.LocalArquivo()));
             Assert.Equal(new[] { 1, 2, 3, 4, 5 }, Enumerable.Range(1, 5).Where(c => saida.ToString().Contains("(request " + c + ")")));
             Assert.Equal(5, Activity.GrantedPermissions.Count);
-            foreach (var tabela in new[] { AppState.webs, AppState.CfopCode, AppState.tipi, AppState.tpis, AppState.ticms })
+            foreach (var tabela in new[] { AppState.webs, AppState.tcfop, AppState.tipi, AppState.tpis, AppState.ticms })
             {
                 Assert.NotEmpty(XDocument.Parse(tabela).Root.Elements());
             }
