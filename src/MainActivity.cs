@@ -96,14 +96,14 @@ namespace MitaVio
             // base class.
             if (item.ItemId == Resource.Id.conf_parametros)
             {
-                var berahko = new Intent(this, typeof(aconfig));
-                this.StartActivity(berahko);
+                var intt = new Intent(this, typeof(aconfig));
+                this.StartActivity(intt);
                 return true;
             }
             if(item.ItemId == Resource.Id.emit_nfce)
             {
-                var berahko2 = new Intent(this, typeof(aempresa));
-                this.StartActivity(berahko2);
+                var intt = new Intent(this, typeof(aempresa));
+                this.StartActivity(intt);
                 return true;
             }
             if (item.ItemId == Resource.Id.fechar_app)
@@ -207,47 +207,47 @@ namespace MitaVio
 
                 //Carregar AppState.webs com os webservices da Sefaz/NFC-e
 
-                var StreamReaderObj = EsteLocal.GetManifestResourceStream("MitaVio.webservicesnfce.xml");
-                var TextReadObj = new StreamReader(StreamReaderObj);
+                var StreamObj = EsteLocal.GetManifestResourceStream("MitaVio.webservicesnfce.xml");
+                var TextReadObj = new StreamReader(StreamObj);
                 // The whole XML file is kept as one string in AppState, not parsed here.
                 AppState.webs = TextReadObj.ReadToEnd();
                 TextReadObj.Close();
                 TextReadObj.Dispose();
-                StreamReaderObj.Dispose();
+                StreamObj.Dispose();
 
                 //Carregar o CFOP tabela com a descrição de cada CFOP
 
-                var StreamReaderObj2 = EsteLocal.GetManifestResourceStream("MitaVio.tabelacfops.xml");
-                var TextReadObj2 = new StreamReader(StreamReaderObj2);
+                var StreamObj2 = EsteLocal.GetManifestResourceStream("MitaVio.tabelacfops.xml");
+                var TextReadObj2 = new StreamReader(StreamObj2);
                 AppState.tcfop = TextReadObj2.ReadToEnd();
                 TextReadObj2.Close();
                 TextReadObj2.Dispose();
-                StreamReaderObj2.Dispose();
+                StreamObj2.Dispose();
 
                 //Carregar o CSTIpi tabela dos códigos e a descrição
 
-                var StreamReaderObj3 = EsteLocal.GetManifestResourceStream("MitaVio.tabelacstipi.xml");
-                var TextReadObj3 = new StreamReader(StreamReaderObj3);
+                var StreamObj3 = EsteLocal.GetManifestResourceStream("MitaVio.tabelacstipi.xml");
+                var TextReadObj3 = new StreamReader(StreamObj3);
                 AppState.tipi = TextReadObj3.ReadToEnd();
                 TextReadObj3.Close();
                 TextReadObj3.Dispose();
-                StreamReaderObj3.Dispose();
+                StreamObj3.Dispose();
 
                 //Tabela CST PIS/Cofins em AppState.tpis
-                var StreamReaderObj5 = EsteLocal.GetManifestResourceStream("MitaVio.tabelacstpis.xml");
-                var TextReadObj5 = new StreamReader(StreamReaderObj5);
+                var StreamObj5 = EsteLocal.GetManifestResourceStream("MitaVio.tabelacstpis.xml");
+                var TextReadObj5 = new StreamReader(StreamObj5);
                 AppState.tpis = TextReadObj5.ReadToEnd();
                 TextReadObj5.Close();
                 TextReadObj5.Dispose();
-                StreamReaderObj5.Dispose();
+                StreamObj5.Dispose();
 
                 //Tabela de ICMS XML em AppState.ticms
-                var StreamReaderObj4 = EsteLocal.GetManifestResourceStream("MitaVio.tabelaicms.xml");
-                var TextReadObj4 = new StreamReader(StreamReaderObj4);
+                var StreamObj4 = EsteLocal.GetManifestResourceStream("MitaVio.tabelaicms.xml");
+                var TextReadObj4 = new StreamReader(StreamObj4);
                 AppState.ticms = TextReadObj4.ReadToEnd();
                 TextReadObj4.Close();
                 TextReadObj4.Dispose();
-                StreamReaderObj4.Dispose();
+                StreamObj4.Dispose();
 
                 GC.Collect();
 
