@@ -57,8 +57,7 @@ namespace MitaVio
             try
             {
                 link = link + cnpj.Trim();
-                byte[] bytes = System.Text.Encoding.UTF8.GetBytes(clien.DownloadString(new System.Uri(link)));   // ler o conteudo do link
-                dir = System.Text.Encoding.UTF8.GetString(bytes);
+                dir = clien.DownloadString(new System.Uri(link));   // ler o conteudo do link
                 retorno = Newtonsoft.Json.JsonConvert.DeserializeObject<CnpjLookupResult>(dir);   // passa o conteudo do link para o retorno
                 return retorno;
             }

@@ -20,8 +20,6 @@ namespace MitaVio
             double vicms;
             try
               {
-                xml = "";
-                icmsaliq = 0;
                 //Pega a aliquita de ICMS da tributaçao
                 icmsaliq = AppState.TaxSettings.icmsaliq;
                 //Calcula a base de icms do item (Valor do produto + frete + Seguro + outras despesas - desconto)
@@ -65,7 +63,6 @@ namespace MitaVio
             double vst;
             try
               {
-                xml = "";
                 //--- ferifica de come tributa o icms
                 icmsaliq = AppState.TaxSettings.icmsaliq;
                 // The own-operation ICMS base here has no reduction; ICMS70 is the variant that

@@ -90,10 +90,7 @@ namespace MitaVio
 
             bbackup.Click += (s, e) =>
             {
-                string fullBackupPath = "";
-
-                fullBackupPath = DatabaseHelper.LocalArquivo();
-                AppState.MShow(this, fullBackupPath);
+                AppState.MShow(this, DatabaseHelper.LocalArquivo());
 
                 return;
             };

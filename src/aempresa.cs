@@ -94,12 +94,12 @@ namespace MitaVio
                                 // failures are ignored so the fill continues.
                                 efone.Text = sfone[0].Trim();
                             }
-                            catch (Exception ex1) { };
+                            catch (Exception) { }
                             try
                             {
                                 // Parsing only rejects non-numeric codes; the value itself is
                                 // unused and the text is what goes to the service.
-                                long lce = long.Parse(ecep.Text);
+                                long.Parse(ecep.Text);
                                 XmlDocument xmlc;
                                 xmlc = new XmlDocument();
                                 // No resolver, so the returned XML cannot pull in external
@@ -109,7 +109,7 @@ namespace MitaVio
                                 CEP_Service webservice = new CEP_Service();
                                 sxmlc = webservice.GetCEP(ecep.Text);
                                 xmlc.LoadXml(sxmlc);
-                                eibge.Text = xmlc.GetElementsByTagName("CodMun").Item(0).InnerText.ToString().Trim();
+                                eibge.Text = xmlc.GetElementsByTagName("CodMun").Item(0).InnerText.Trim();
                             }
                             catch (Exception ex1)
                             {
@@ -139,7 +139,7 @@ namespace MitaVio
                 {
                     // Fails on an empty or non-numeric field before any network call, with the
                     // parse message shown to the user.
-                    long lce = long.Parse(ecep.Text);
+                    long.Parse(ecep.Text);
                     XmlDocument xmlc;
                     xmlc = new XmlDocument();
                     xmlc.XmlResolver = null;
@@ -150,7 +150,7 @@ namespace MitaVio
 
                     // Item(0) is null when the tag is absent, so a missing element throws and
                     // stops filling later fields.
-                    sxmlc = xmlc.GetElementsByTagName("Logr").Item(0).InnerText.ToString().Trim();
+                    sxmlc = xmlc.GetElementsByTagName("Logr").Item(0).InnerText.Trim();
                     // Street and district are only filled when empty, keeping what the user or the
                     // tax-ID lookup already entered; city, state and city code are always
                     // overwritten.
@@ -160,20 +160,20 @@ namespace MitaVio
                     }
 
 
-                    sxmlc = xmlc.GetElementsByTagName("Bairro").Item(0).InnerText.ToString().Trim();
+                    sxmlc = xmlc.GetElementsByTagName("Bairro").Item(0).InnerText.Trim();
                     if (sxmlc.Trim() != "" && ebairro.Text.Trim() == "")
                     {
                         ebairro.Text = sxmlc.Trim();
                     }
 
 
-                    sxmlc = xmlc.GetElementsByTagName("Cidade").Item(0).InnerText.ToString().Trim();
+                    sxmlc = xmlc.GetElementsByTagName("Cidade").Item(0).InnerText.Trim();
                     ecidade.Text = sxmlc.Trim();
 
-                    sxmlc = xmlc.GetElementsByTagName("UF").Item(0).InnerText.ToString().Trim();
+                    sxmlc = xmlc.GetElementsByTagName("UF").Item(0).InnerText.Trim();
                     euf.Text = sxmlc.Trim();
 
-                    eibge.Text = xmlc.GetElementsByTagName("CodMun").Item(0).InnerText.ToString().Trim();
+                    eibge.Text = xmlc.GetElementsByTagName("CodMun").Item(0).InnerText.Trim();
 
                 }
 
