@@ -270,11 +270,7 @@ namespace MitaVio
         public string ultima_atualizacao { get; set; }
         public string status { get; set; }
         public string tipo { get; set; }
-        /// <summary>
-        /// The property name must match the JSON key exactly for Newtonsoft to bind it, so its
-        /// spelling should stay as is.
-        /// </summary>
-        public string complemente { get; set; }
+        public string complemento { get; set; }
         public string efr { get; set; }
         public string motivo_situacao { get; set; }
         public string situacao_especial { get; set; }
