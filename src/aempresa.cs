@@ -117,7 +117,7 @@ namespace MitaVio
                                 // code stays beside the new city and state, and says why.
                                 eibge.Text = "";
                                 AppState.MShow(this, ex1.Message);
-                            };
+                            }
 
 
                         }
